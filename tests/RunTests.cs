@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using TaldeTia;
+using Xunit;
+
+namespace Security.Tests
+{
+    public class RunTests
+    {
+        // Runs FileName under mono in a new empty folder; on a timeout kills its whole process group.
+        private static int Run(string Folder, string FileName, string Arguments, out string Output)
+        {
+            var Info = new ProcessStartInfo("setsid", FileName + " " + Arguments)
+            {
+                WorkingDirectory = Folder,
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+
+            using (Process P = Process.Start(Info))
+            {
+                var Read = P.StandardOutput.ReadToEndAsync();
+                if (!P.WaitForExit(60000))
+                {
+                    Process.Start("kill", "-KILL -- -" + P.Id).WaitForExit();
+                    throw new TimeoutException(FileName + " " + Arguments);
+                }
+
+                Output = Read.Result;
+                return P.ExitCode;
+            }
+        }
+
+        private static string NewFolder()
+        {
+            string Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            return Folder;
+        }
+
+        [Theory]
+        [InlineData("KEY")]
+        [InlineData("-Port=80 KEY")]
+        public void OneParameterExitsWithoutWriting(string Arguments)
+        {
+            string Folder = NewFolder();
+            string Output;
+
+            Assert.Equal(0, Run(Folder, "mono " + typeof(CommandLine).Assembly.Location, Arguments, out Output));
+            Assert.Empty(Directory.GetFileSystemEntries(Folder));
+            Directory.Delete(Folder);
+        }
+
+        [Fact]
+        public void LoginWritesTokenUserAndAccount()
+        {
+            string Root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(Root, "stubs", "run")))
+            {
+                Root = Path.GetDirectoryName(Root);
+            }
+
+            string Folder = NewFolder();
+            string Issued;
+
+            Assert.Equal(0, Run(Folder, Path.Combine(Root, "stubs", "run"), "-Port=80 MYKEY out.txt", out Issued));
+            Assert.Equal(new[] { Issued.Trim(), "12345678", "AAStandInAccount" }, File.ReadAllLines(Path.Combine(Folder, "out.txt")));
+            Directory.Delete(Folder, true);
+        }
+    }
+}
