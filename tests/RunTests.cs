@@ -8,7 +8,7 @@ namespace Security.Tests
 {
     public class RunTests
     {
-        // Runs FileName under mono in a new empty folder; on a timeout kills its whole process group.
+        // Runs the command in Folder as its own process group, and kills that whole group on a timeout.
         private static int Run(string Folder, string FileName, string Arguments, out string Output)
         {
             var Info = new ProcessStartInfo("setsid", FileName + " " + Arguments)
