@@ -38,10 +38,18 @@ namespace TaldeTia
             RedirectUri = new Uri(LoopbackHost + "authorize");
             JSRedirectUri = new Uri(LoopbackHost + "token");
 
-            // Run executes on the thread pool while this thread blocks; an exception escaping Run
-            // surfaces here as an AggregateException.
+            // Run executes on the thread pool while this thread blocks; an exception escaping Run,
+            // such as a failed account lookup, surfaces here as an AggregateException and makes
+            // Login fail.
             Task<int> t = Task.Run(() => Run());
-            t.Wait();
+            try
+            {
+                t.Wait();
+            }
+            catch (AggregateException)
+            {
+                return false;
+            }
 
             // Run returns 0 once the token is obtained and the account lookup completes, and 1
             // when no token was obtained.
@@ -105,6 +113,7 @@ namespace TaldeTia
             string accessToken = null;
             if (string.IsNullOrEmpty(accessToken))
             {
+                System.Net.HttpListener http = null;
                 try
                 {
                     // Point user's browser to the Dropbox auth path.
@@ -124,7 +133,7 @@ namespace TaldeTia
 
                     // The listener is started before the browser opens so the redirect cannot
                     // arrive while nothing is listening on the port.
-                    var http = new System.Net.HttpListener();
+                    http = new System.Net.HttpListener();
                     http.Prefixes.Add(this.LoopbackHost);
                     http.Start();
 
@@ -151,6 +160,11 @@ namespace TaldeTia
                 catch (Exception)
                 {
                     return null;
+                }
+                finally
+                {
+                    // Frees the loopback port whether the sign-in succeeded or not.
+                    http?.Close();
                 }
             }
 

@@ -16,8 +16,8 @@ namespace TaldeTia
         /// <returns>Text that preceded the first instance of the item</returns>
         public static string TextBeforeItem(string Text, string Item, bool ReturnAllIfItemNotFound = false)
         {
-            // IndexOf(string) without a comparison type matches culture-sensitively.
-            int I = Text.IndexOf(Item);
+            // Ordinal, so the marker is found exactly as written, whatever the culture.
+            int I = Text.IndexOf(Item, StringComparison.Ordinal);
             if (I < 0)
             {
                 if (ReturnAllIfItemNotFound)
@@ -43,7 +43,7 @@ namespace TaldeTia
         /// <returns>Text that follows the first instance of the item</returns>
         public static string TextAfterItem(string Text, string Item, bool ReturnAllIfItemNotFound = false)
         {
-            int I = Text.IndexOf(Item);
+            int I = Text.IndexOf(Item, StringComparison.Ordinal);
             if (I < 0)
             {
                 if (ReturnAllIfItemNotFound)

@@ -32,6 +32,10 @@ namespace Security.Tests
             Assert.Equal("abc", StrTools.TextAfterItem("abc", "=", true));
             Assert.Equal("", StrTools.TextAfterItem("abc", "="));
             Assert.Equal("ab", StrTools.Left("ab", 5));
+
+            // The marker is matched as written: "ae" is not "\u00E6" whatever the culture says.
+            Assert.Equal("ae", StrTools.TextBeforeItem("ae", "\u00E6", true));
+            Assert.Equal("ae", StrTools.TextAfterItem("ae", "\u00E6", true));
         }
 
         [Fact]

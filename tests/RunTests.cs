@@ -52,8 +52,7 @@ namespace Security.Tests
             Directory.Delete(Folder);
         }
 
-        [Fact]
-        public void LoginWritesTokenUserAndAccount()
+        private static string StartCommand()
         {
             string Root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(Root, "stubs", "run")))
@@ -61,12 +60,30 @@ namespace Security.Tests
                 Root = Path.GetDirectoryName(Root);
             }
 
+            return Path.Combine(Root, "stubs", "run");
+        }
+
+        [Fact]
+        public void LoginWritesTokenUserAndAccount()
+        {
             string Folder = NewFolder();
             string Issued;
 
-            Assert.Equal(0, Run(Folder, Path.Combine(Root, "stubs", "run"), "-Port=80 MYKEY out.txt", out Issued));
+            Assert.Equal(0, Run(Folder, StartCommand(), "-Port=80 MYKEY out.txt", out Issued));
             Assert.Equal(new[] { Issued.Trim(), "12345678", "AAStandInAccount" }, File.ReadAllLines(Path.Combine(Folder, "out.txt")));
             Directory.Delete(Folder, true);
+        }
+
+        [Fact]
+        public void FailedAccountLookupEndsWithoutWriting()
+        {
+            string Folder = NewFolder();
+            string Issued;
+
+            // An account id without ':' makes the lookup throw after the token was issued.
+            Assert.Equal(0, Run(Folder, "env ACCOUNT_ID=AAStandInAccount " + StartCommand(), "MYKEY out.txt", out Issued));
+            Assert.Empty(Directory.GetFileSystemEntries(Folder));
+            Directory.Delete(Folder);
         }
     }
 }
