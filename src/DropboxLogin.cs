@@ -154,8 +154,7 @@ namespace TaldeTia
                     }
 
                     accessToken = result.AccessToken;
-                    var uid = result.Uid;
-                    this.UserId = uid;
+                    this.UserId = result.Uid;
                 }
                 catch (Exception)
                 {
