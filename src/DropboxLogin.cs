@@ -183,7 +183,7 @@ namespace TaldeTia
             context.Response.ContentType = "text/html";
 
             // Respond with a page which runs JS and sends URL fragment as query string
-            // to TokenRedirectUri.
+            // to JSRedirectUri.
             using (var file = new System.IO.StreamWriter(context.Response.OutputStream))
             {
                 file.WriteLine(@"
@@ -208,7 +208,7 @@ namespace TaldeTia
         {
             var context = await http.GetContextAsync();
 
-            // We only care about request to TokenRedirectUri endpoint.
+            // We only care about request to JSRedirectUri endpoint.
             while (context.Request.Url.AbsolutePath != this.JSRedirectUri.AbsolutePath)
             {
                 context = await http.GetContextAsync();
